@@ -125,10 +125,8 @@ namespace CallaVio {
             unsafe {
                 byte* pixelResult = (byte*)(void*)matrix_res;
                 byte* pixelCopy = (byte*)(void*)matrix_copy;
-                // Computed from result.Width, but each row advances only Width - 2 pixels. The
-                // extra 6 bytes, 2 pixels' worth, are covered by the rows staying aligned, since
-                // both pointers move by the same amount.
-                int remainingPixels = offset - result.Width * 3;
+                // Past a row, the step is Stride less the Width - 2 pixels walked.
+                int remainingPixels = offset - (result.Width - 2) * 3;
 
                 int chan;
                 // The window's top-left corner stops 2 short of each edge, so the 3x3 reads stay
