@@ -115,7 +115,7 @@ namespace CallaVio
             // executable's folder, so starting the program from another folder breaks them.
             String put = Directory.GetCurrentDirectory();
 
-            put += @"\DefaultModeliTexture\";
+            put += Path.DirectorySeparatorChar + "DefaultModeliTexture" + Path.DirectorySeparatorChar;
 
             //smara mi za foldere nece defaultni da ucitava pa sam stavio putanju prvo od koje nema nista od dinamickog
             this.nazivModela = put + @"lopta.obj";
@@ -235,12 +235,10 @@ namespace CallaVio
 
 
                 // A texture is reloaded only when a path or a bitmap was supplied. If neither was,
-                // the previous texture handle and sampler location are kept even though the
-                // program was just recreated.
+                // the previous texture handle is kept.
                 if ((diff != "" || diffBM != null)) {
                     diffuseTex = loadTexture(diff,diffBM);
                     nazivDiffuseTexture = diff;
-                    diffuseTexID = GL.GetUniformLocation(shader_program, "DiffuseTextureSampler");
                 }
 
 
@@ -249,7 +247,6 @@ namespace CallaVio
 
                     normalTex = loadTexture(norm, normBM);
                     nazivNormalTexture = norm;
-                    normalTexID = GL.GetUniformLocation(shader_program, "NormalTextureSampler");
                 }
 
                 
@@ -257,7 +254,6 @@ namespace CallaVio
 
                     specularTex = loadTexture(spec, specBM);
                     nazivSpecularTexture = spec;
-                    specularTexID = GL.GetUniformLocation(shader_program, "SpecularTextureSampler");
                 }
 
             }
@@ -274,8 +270,9 @@ namespace CallaVio
                 if (diff != "" || diffBM != null){
                     nazivDiffuseTexture = diff;
                     diffuseTex = loadTexture(diff,diffBM);
-                    diffuseTexID = GL.GetUniformLocation(shader_program, "DiffuseTextureSampler");
                 }
+                //ostale teksture se ne ucitavaju, ali se njihove putanje pamte za normal mapping
+                nazivNormalTexture = norm; nazivSpecularTexture = spec;
             }
 
             //get buffered sejder vars
@@ -289,6 +286,9 @@ namespace CallaVio
             LightID = GL.GetUniformLocation(shader_program, "LightPosition_worldspace");
             LightPowerID = GL.GetUniformLocation(shader_program, "lightPower");
             specularPowerID = GL.GetUniformLocation(shader_program, "specularPower");
+            diffuseTexID = GL.GetUniformLocation(shader_program, "DiffuseTextureSampler");
+            normalTexID = GL.GetUniformLocation(shader_program, "NormalTextureSampler");
+            specularTexID = GL.GetUniformLocation(shader_program, "SpecularTextureSampler");
 
             //shader za licni polygon
             mvpZaSvetlo = GL.GetUniformLocation(shaderZaSvetlo, "MVP");
@@ -438,7 +438,7 @@ namespace CallaVio
             //upali slotove samo za normal mapping
             GL.ActiveTexture(TextureUnit.Texture1);
             // These are bound in every mode. With the simple shader, normalTexID and specularTexID
-            // are -1 or left over from before, and the uniform calls do nothing.
+            // are -1, and the uniform calls do nothing.
             GL.BindTexture(TextureTarget.Texture2D, normalTex);
             GL.Uniform1(normalTexID, 1);
 
@@ -551,8 +551,6 @@ namespace CallaVio
             }
 
             GL.End();
-            //poravnjaj stek kakav schtos
-            GL.PopMatrix();
 
 
         }
@@ -635,7 +633,7 @@ namespace CallaVio
         /// Always deletes the main program and its two shaders. Meshes and textures are deleted
         /// only when their flag is set. The shader parameter is ignored.
         /// </summary>
-        public void obriSve(Boolean model,Boolean diffuseTexture,Boolean normalTexture,Boolean specTexture,Boolean shader) {
+        public void obriSve(bool model,bool diffuseTexture,bool normalTexture,bool specTexture,bool shader) {
 
 
 
@@ -672,16 +670,14 @@ namespace CallaVio
 
             }
 
-            // These calls pass the sampler-location fields, not the texture handles in diffuseTex,
-            // normalTex and specularTex.
-            if (diffuseTexture && this.diffuseTexID != 0)
-                GL.DeleteTextures(1, ref diffuseTexID);
+            if (diffuseTexture && this.diffuseTex != 0)
+                GL.DeleteTextures(1, ref diffuseTex);
 
-            if (normalTexture && this.normalTexID != 0)
-                GL.DeleteTextures(1, ref normalTexID);
+            if (normalTexture && this.normalTex != 0)
+                GL.DeleteTextures(1, ref normalTex);
 
-            if (specTexture && this.specularTexID != 0)
-                GL.DeleteTextures(1, ref specularTexID);
+            if (specTexture && this.specularTex != 0)
+                GL.DeleteTextures(1, ref specularTex);
                        
         }
 
