@@ -14,13 +14,13 @@ namespace CallaVio {
         /// <summary>
         /// Overwrites and returns the red bitmap: each pixel's byte 0 takes blue's byte 0 and byte
         /// 1 takes green's byte 1, while byte 2 keeps red's own value. Green and blue must be at
-        /// least as large as red and share its stride.
+        /// least as large as red; all three are locked as Format24bppRgb, so they share its stride.
         /// </summary>
         public Bitmap ResultBmp(Bitmap red, Bitmap green, Bitmap blue) {
             Bitmap rezult = red;
-            BitmapData bitmap_data = rezult.LockBits(new Rectangle(0, 0, rezult.Width, rezult.Height), ImageLockMode.ReadWrite, rezult.PixelFormat);
-            BitmapData bitmap_data_green = green.LockBits(new Rectangle(0, 0, green.Width, green.Height), ImageLockMode.ReadWrite, green.PixelFormat);
-            BitmapData bitmap_data_blue = blue.LockBits(new Rectangle(0, 0, blue.Width, blue.Height), ImageLockMode.ReadWrite, blue.PixelFormat);
+            BitmapData bitmap_data = rezult.LockBits(new Rectangle(0, 0, rezult.Width, rezult.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            BitmapData bitmap_data_green = green.LockBits(new Rectangle(0, 0, green.Width, green.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            BitmapData bitmap_data_blue = blue.LockBits(new Rectangle(0, 0, blue.Width, blue.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
             int stopBufR = bitmap_data.Stride;
 
             IntPtr pok = bitmap_data.Scan0;
@@ -49,8 +49,7 @@ namespace CallaVio {
                         b = *pRed;
                         *(pRed + 1) = *(pGreen + 1);
 
-                        // Assumes 3 bytes per pixel in all three bitmaps; the locks use each
-                        // bitmap's own PixelFormat.
+                        // 3 bytes per pixel in all three locks.
                         pRed += 3;
                         pGreen += 3;
                         pBlue += 3;
@@ -77,7 +76,9 @@ namespace CallaVio {
         /// </summary>
         public Bitmap CreateRedChannelBitmap(Bitmap inp, int offset, int factor) {
             makeConvMatrix(0, offset, factor);
-            Bitmap ret = toGrayScale(EmbossFilter(inp));
+            Bitmap emboss = EmbossFilter(inp);
+            Bitmap ret = toGrayScale(emboss);
+            emboss.Dispose();
             return ret;
         }
 
@@ -86,7 +87,9 @@ namespace CallaVio {
         /// </summary>
         public Bitmap CreateGreenChannelBitmap(Bitmap inp, int offset, int factor) {
             makeConvMatrix(90, offset, factor);
-            Bitmap ret = toGrayScale(EmbossFilter(inp));
+            Bitmap emboss = EmbossFilter(inp);
+            Bitmap ret = toGrayScale(emboss);
+            emboss.Dispose();
             return ret;
         }
 
@@ -96,7 +99,9 @@ namespace CallaVio {
         /// </summary>
         public Bitmap CreateBlueChannelBitmap(Bitmap inp, int offset, int factor, int brightness) {
             makeConvMatrix(-1, offset, factor);
-            Bitmap ret = Brightness(brightness, Invert(toGrayScale(EmbossFilter(inp))));
+            Bitmap emboss = EmbossFilter(inp), gray = toGrayScale(emboss), inverted = Invert(gray);
+            Bitmap ret = Brightness(brightness, inverted);
+            emboss.Dispose(); gray.Dispose(); inverted.Dispose();
             return ret;
         }
 
@@ -179,6 +184,7 @@ namespace CallaVio {
             }
             result.UnlockBits(takenResult);
             copy.UnlockBits(takenCopy);
+            copy.Dispose();
             return result;
         }
 
@@ -223,12 +229,12 @@ namespace CallaVio {
         
         /// <summary>
         /// Averages B, G and R into all three bytes. The largest possible sum, 765, divided by 3 is
-        /// 255, so the clamps never fire. Assumes 3 bytes per pixel while locking with the clone's
-        /// own format.
+        /// 255, so the clamps never fire. Locks as Format24bppRgb, so the 3-byte stepping holds
+        /// whatever the source format.
         /// </summary>
         public Bitmap toGrayScale(Bitmap inp) {
             Bitmap ret = (Bitmap)inp.Clone();
-            BitmapData bitmap_data = ret.LockBits(new Rectangle(0, 0, ret.Width, ret.Height), ImageLockMode.ReadWrite, ret.PixelFormat);
+            BitmapData bitmap_data = ret.LockBits(new Rectangle(0, 0, ret.Width, ret.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
 
             int offset = bitmap_data.Stride;
             IntPtr ptr = bitmap_data.Scan0;
@@ -265,12 +271,12 @@ namespace CallaVio {
         }
 
         /// <summary>
-        /// Replaces each byte with 255 - v. Assumes 3 bytes per pixel in the bitmap's own format.
+        /// Replaces each byte with 255 - v, 3 bytes a pixel in a Format24bppRgb lock.
         /// </summary>
         public Bitmap Invert(Bitmap inp) {
             Bitmap ret = (Bitmap)inp.Clone();
 
-            BitmapData bitmap_data = ret.LockBits(new Rectangle(0, 0, ret.Width, ret.Height), ImageLockMode.ReadWrite, ret.PixelFormat);
+            BitmapData bitmap_data = ret.LockBits(new Rectangle(0, 0, ret.Width, ret.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
             int oneRow = bitmap_data.Stride;
             IntPtr scan0 = bitmap_data.Scan0;
 
@@ -308,7 +314,7 @@ namespace CallaVio {
 
             Bitmap ret = (Bitmap)inp.Clone();
 
-            BitmapData bitmap_data = ret.LockBits(new Rectangle(0, 0, ret.Width, ret.Height), ImageLockMode.ReadWrite, ret.PixelFormat);
+            BitmapData bitmap_data = ret.LockBits(new Rectangle(0, 0, ret.Width, ret.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
             int offset = bitmap_data.Stride;
             IntPtr ptr = bitmap_data.Scan0;
             int res;

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -63,9 +62,12 @@ namespace CallaVio
             Button normalMapa = new Button { Text = "Napravi normal mapu", Width = 190 };
             normalMapa.Click += (s, e) =>
             {
-                Bitmap mapa = napraviNormalMapu(new Bitmap(renderer.nazivDiffuseTexture), (int)offset.Value, (int)factor.Value, (int)brightness.Value);
-                normalMapping.Checked = true;
-                renderer.renderuj(renderer.nazivModela, renderer.nazivDiffuseTexture, mapa, renderer.nazivSpecularTexture);
+                using (Bitmap slika = new Bitmap(renderer.nazivDiffuseTexture))
+                using (Bitmap mapa = napraviNormalMapu(slika, (int)offset.Value, (int)factor.Value, (int)brightness.Value))
+                {
+                    normalMapping.Checked = true;
+                    renderer.renderuj(renderer.nazivModela, renderer.nazivDiffuseTexture, mapa, renderer.nazivSpecularTexture);
+                }
                 renderer.Invalidate();
             };
             panel.Controls.Add(normalMapa);
@@ -87,19 +89,17 @@ namespace CallaVio
         }
 
         /// <summary>
-        /// Filters steps 3 bytes a pixel, so the image is first copied as Format24bppRgb; the red,
-        /// green and blue channel bitmaps are then joined by ResultBmp.
+        /// The red, green and blue channel bitmaps made by Filters, joined by ResultBmp.
         /// </summary>
         public static Bitmap napraviNormalMapu(Bitmap slika, int offset, int factor, int brightness)
         {
-            Bitmap ulaz = new Bitmap(slika.Width, slika.Height, PixelFormat.Format24bppRgb);
-            using (Graphics g = Graphics.FromImage(ulaz))
-                g.DrawImage(slika, 0, 0, slika.Width, slika.Height);
             Filters filteri = new Filters();
-            Bitmap crvena = filteri.CreateRedChannelBitmap(ulaz, offset, factor);
-            Bitmap zelena = filteri.CreateGreenChannelBitmap(ulaz, offset, factor);
-            Bitmap plava = filteri.CreateBlueChannelBitmap(ulaz, offset, factor, brightness);
-            return filteri.ResultBmp(crvena, zelena, plava);
+            Bitmap crvena = filteri.CreateRedChannelBitmap(slika, offset, factor);
+            Bitmap zelena = filteri.CreateGreenChannelBitmap(slika, offset, factor);
+            Bitmap plava = filteri.CreateBlueChannelBitmap(slika, offset, factor, brightness);
+            Bitmap mapa = filteri.ResultBmp(crvena, zelena, plava);
+            zelena.Dispose(); plava.Dispose();
+            return mapa;
         }
 
         private void dodajDugme(string tekst, string filter, Action<string> otvori)

@@ -7,19 +7,22 @@ namespace CallaVio.Tests
 {
     public class FiltersTests
     {
-        private static Bitmap slika(int sirina, int visina, Func<int, int> vrednost)
+        private static Bitmap slika(int sirina, int visina, Func<int, int> vrednost, PixelFormat format = PixelFormat.Format24bppRgb)
         {
-            Bitmap bmp = new Bitmap(sirina, visina, PixelFormat.Format24bppRgb);
+            Bitmap bmp = new Bitmap(sirina, visina, format);
             for (int y = 0; y < visina; y++)
                 for (int x = 0; x < sirina; x++)
                     bmp.SetPixel(x, y, Color.FromArgb(vrednost(x), vrednost(x), vrednost(x)));
             return bmp;
         }
 
-        [Fact]
-        public void NormalMapaIzSlikeSaIvicom()
+        // JPEG se ucitava kao 24-bitna slika, PNG kao 32-bitna
+        [Theory]
+        [InlineData(PixelFormat.Format24bppRgb)]
+        [InlineData(PixelFormat.Format32bppArgb)]
+        public void NormalMapaIzSlikeSaIvicom(PixelFormat format)
         {
-            Bitmap mapa = Form1.napraviNormalMapu(slika(8, 6, x => x < 4 ? 0 : 200), 128, 1, 128);
+            Bitmap mapa = Form1.napraviNormalMapu(slika(8, 6, x => x < 4 ? 0 : 200, format), 128, 1, 128);
 
             Assert.Equal(Color.FromArgb(128, 128, 255), mapa.GetPixel(1, 2));
             Assert.Equal(Color.FromArgb(128, 128, 255), mapa.GetPixel(6, 3));
