@@ -168,6 +168,9 @@ namespace CallaVio
 
             // Safe to unlock here because TexImage2D has already copied the pixels into GL memory.
             btMap.UnlockBits(data);
+            //slika ucitana iz fajla se oslobadja, data slika ostaje pozivaocu
+            if (slika == null)
+                btMap.Dispose();
             
 
             return texBuffer;
@@ -208,11 +211,10 @@ namespace CallaVio
             GL.DepthFunc(DepthFunction.Less);
 
 
-            uint vertexArrayID;
-            GL.GenVertexArrays(1, out vertexArrayID);
+            GL.GenVertexArrays(1, out VertexArrayID);
 
-            //kaci za posao vertexArrayID koji ce da izvuce indekse
-            GL.BindVertexArray(vertexArrayID);
+            //kaci za posao VertexArrayID koji ce da izvuce indekse
+            GL.BindVertexArray(VertexArrayID);
 
             
             // Because && binds tighter than ||, this reads: no mesh yet, or a non-empty path that
@@ -234,23 +236,23 @@ namespace CallaVio
                         out vertex_shader_object, out fragment_shader_object, out shader_program);
 
 
-                // A texture is reloaded only when a path or a bitmap was supplied. If neither was,
-                // the previous texture handle is kept.
-                if ((diff != "" || diffBM != null)) {
+                // A texture is loaded only when obriSve freed it or it was never loaded, and a path
+                // or a bitmap was supplied. Otherwise the previous texture handle is kept.
+                if (diffuseTex == 0 && (diff != "" || diffBM != null)) {
                     diffuseTex = loadTexture(diff,diffBM);
                     nazivDiffuseTexture = diff;
                 }
 
 
 
-                if ((norm != "" || normBM != null))  {
+                if (normalTex == 0 && (norm != "" || normBM != null))  {
 
                     normalTex = loadTexture(norm, normBM);
                     nazivNormalTexture = norm;
                 }
 
                 
-                if ((spec != "" || specBM != null)){
+                if (specularTex == 0 && (spec != "" || specBM != null)){
 
                     specularTex = loadTexture(spec, specBM);
                     nazivSpecularTexture = spec;
@@ -267,7 +269,7 @@ namespace CallaVio
                 //ucitaj difuznu tex
 
 
-                if (diff != "" || diffBM != null){
+                if (diffuseTex == 0 && (diff != "" || diffBM != null)){
                     nazivDiffuseTexture = diff;
                     diffuseTex = loadTexture(diff,diffBM);
                 }
@@ -630,8 +632,9 @@ namespace CallaVio
 
 
         /// <summary>
-        /// Always deletes the main program and its two shaders. Meshes and textures are deleted
-        /// only when their flag is set. The shader parameter is ignored.
+        /// Always deletes the main program, its two shaders and the vertex array object, which
+        /// napuniBuffere makes anew on every call. Meshes and textures are deleted only when their
+        /// flag is set. The shader parameter is ignored.
         /// </summary>
         public void obriSve(bool model,bool diffuseTexture,bool normalTexture,bool specTexture,bool shader) {
 
@@ -647,6 +650,9 @@ namespace CallaVio
             if (vertex_shader_object != 0)
                 GL.DeleteShader(vertex_shader_object);
 
+            if (VertexArrayID != 0)
+                GL.DeleteVertexArrays(1, ref VertexArrayID);
+
 
             if (model)
             {
@@ -657,9 +663,8 @@ namespace CallaVio
                 if (normalbuffer != 0)
                     GL.DeleteBuffers(1, ref normalbuffer);
 
-                // VertexArrayID is never assigned; the VAO from napuniBuffere lives in a local.
-                if (VertexArrayID != 0)
-                    GL.DeleteVertexArrays(1, ref VertexArrayID);
+                if (elementbuffer != 0)
+                    GL.DeleteBuffers(1, ref elementbuffer);
 
                 if (tangentsbuffer != 0)
                     GL.DeleteBuffers(1, ref tangentsbuffer);
@@ -670,14 +675,18 @@ namespace CallaVio
 
             }
 
-            if (diffuseTexture && this.diffuseTex != 0)
-                GL.DeleteTextures(1, ref diffuseTex);
+            // A freed texture's handle goes back to 0, so napuniBuffere knows to load it again.
+            if (diffuseTexture && this.diffuseTex != 0) {
+                GL.DeleteTextures(1, ref diffuseTex); diffuseTex = 0;
+            }
 
-            if (normalTexture && this.normalTex != 0)
-                GL.DeleteTextures(1, ref normalTex);
+            if (normalTexture && this.normalTex != 0) {
+                GL.DeleteTextures(1, ref normalTex); normalTex = 0;
+            }
 
-            if (specTexture && this.specularTex != 0)
-                GL.DeleteTextures(1, ref specularTex);
+            if (specTexture && this.specularTex != 0) {
+                GL.DeleteTextures(1, ref specularTex); specularTex = 0;
+            }
                        
         }
 
@@ -700,7 +709,7 @@ namespace CallaVio
         {
             // A bitmap argument always forces that texture to be freed and reloaded, because two
             // bitmaps cannot be compared by name.
-            this.obriSve(mod != this.nazivModela, true, norm != this.nazivNormalTexture, spec != this.nazivSpecularTexture, false);
+            this.obriSve(mod != this.nazivModela && mod != "", true, norm != this.nazivNormalTexture, spec != this.nazivSpecularTexture, false);
             this.napuniBuffere(mod,"",norm,spec,diff,null,null);
 
         }
@@ -708,14 +717,14 @@ namespace CallaVio
 
         public void renderuj(String mod, String diff, Bitmap norm, String spec)
         {
-            this.obriSve(mod != this.nazivModela, diff != this.nazivDiffuseTexture, true, spec != this.nazivSpecularTexture, false);
+            this.obriSve(mod != this.nazivModela && mod != "", diff != this.nazivDiffuseTexture, true, spec != this.nazivSpecularTexture, false);
             this.napuniBuffere(mod,diff,"",spec,null,norm,null);
         }
 
 
         public void renderuj(String mod, String diff, String norm, Bitmap spec)
         {
-            this.obriSve(mod != this.nazivModela, diff != this.nazivDiffuseTexture, norm != this.nazivNormalTexture, true, false);
+            this.obriSve(mod != this.nazivModela && mod != "", diff != this.nazivDiffuseTexture, norm != this.nazivNormalTexture, true, false);
             this.napuniBuffere(mod,diff,norm,"",null,null,spec);
 
         }
@@ -723,28 +732,28 @@ namespace CallaVio
 
         public void renderuj(String mod, Bitmap diff, String norm, Bitmap spec)
         {
-            this.obriSve(mod != this.nazivModela, true, norm != this.nazivNormalTexture, true, false);
+            this.obriSve(mod != this.nazivModela && mod != "", true, norm != this.nazivNormalTexture, true, false);
             this.napuniBuffere(mod,"",norm,"",diff,null,spec);
         }
 
 
         public void renderuj(String mod, Bitmap diff, Bitmap norm, String spec)
         {
-            this.obriSve(mod != this.nazivModela, true, true, spec != this.nazivSpecularTexture, false);
+            this.obriSve(mod != this.nazivModela && mod != "", true, true, spec != this.nazivSpecularTexture, false);
             this.napuniBuffere(mod,"","",spec,diff,norm,null);
         }
 
 
         public void renderuj(String mod, String diff, Bitmap norm, Bitmap spec)
         {
-            this.obriSve(mod != this.nazivModela, diff != this.nazivDiffuseTexture, true, true, false);
+            this.obriSve(mod != this.nazivModela && mod != "", diff != this.nazivDiffuseTexture, true, true, false);
             this.napuniBuffere(mod,diff,"","",null,norm,spec);
         }
 
 
         public void renderuj(String mod, Bitmap diff, Bitmap norm, Bitmap spec)
         {
-            this.obriSve(mod != this.nazivModela, true, true, true, false);
+            this.obriSve(mod != this.nazivModela && mod != "", true, true, true, false);
             this.napuniBuffere(mod,"","","",diff,norm,spec);
         }
 
