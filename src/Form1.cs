@@ -38,7 +38,7 @@ namespace CallaVio
             normalMapping.Width = 190;
             normalMapping.CheckedChanged += (s, e) =>
             {
-                renderer.d = normalMapping.Checked;
+                renderer.normalMapping = normalMapping.Checked;
                 renderer.renderuj(renderer.nazivModela, renderer.nazivDiffuseTexture, renderer.nazivNormalTexture, renderer.nazivSpecularTexture);
                 renderer.Invalidate();
             };

@@ -45,7 +45,7 @@ namespace CallaVio
         public float jacinaSvetla, jacinaSpeculara;
 
         //promenljiva koja ce da kaze da li imamo mapiranu normalu ili ne.. koja ce da promeni shader koji ce da se koristi
-        public bool d;
+        public bool normalMapping;
 
         //primitivna grafika
         private int ViewMatrixID, MatrixID, ModelMatrixID, ModelView3x3MatrixID, mvpZaSvetlo;
@@ -80,7 +80,7 @@ namespace CallaVio
         public GLRenderer() {
 
             this.scale = 4;
-            this.d = false;
+            this.normalMapping = false;
 
             //rotiranje oko y-ose sa pocetka stvarno ne vidjas
             this.ugaoRotiranja = 0;
@@ -226,9 +226,9 @@ namespace CallaVio
             }
 
 
-            // d picks the shader pair. When true, the normal-mapping program is used and all three
-            // textures may be loaded; when false, only the diffuse texture is loaded.
-            if (this.d)
+            // normalMapping picks the shader pair. When true, the normal-mapping program is used and
+            // all three textures may be loaded; when false, only the diffuse texture is loaded.
+            if (this.normalMapping)
             {
                 using (StreamReader vsReader = new StreamReader("NormalMapping.vertexshader"))
                 using (StreamReader fsReader = new StreamReader("NormalMapping.fragmentshader"))
