@@ -154,7 +154,7 @@ namespace CallaVio
 
             
             // Output rezultata se zumira umanjuje koriscenjem linearnog filtriranja
-            GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (int)TextureMagFilter.Linear);
+            GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (int)TextureMinFilter.Linear);
             // The min filter is linear, not a mipmap mode, so the mipmaps generated below are
             // never sampled.
             GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (int)TextureMagFilter.Linear);
@@ -379,7 +379,7 @@ namespace CallaVio
 
 
             //polje ponasanja
-            Matrix3 model3x3;
+            Matrix3 modelView3x3;
 
 
             model = Matrix4.Identity;
@@ -397,28 +397,27 @@ namespace CallaVio
 
 
             //deformacija
-            Matrix4 mw3x3;
-            // Despite its name, mw3x3 is the full model-view matrix. Only its upper-left 3×3 block
-            // goes to MV3x3.
-            Matrix4.Mult(ref model, ref view, out mw3x3);
+            Matrix4 modelView;
+            // Only the upper-left 3×3 block of modelView goes to MV3x3.
+            Matrix4.Mult(ref model, ref view, out modelView);
             Matrix4 mvp;
-            Matrix4.Mult(ref mw3x3, ref proj, out mvp);
+            Matrix4.Mult(ref modelView, ref proj, out mvp);
 
 
             //ovoliko 3x3 ne moze po sto na glavna dijagonala ne ostavaljju identicnu matricu 4x4 zato mi pravimo 
             //posebnu matricu
             // ili da ne prepisujes ovo , ili da se namucis oko bindovanja
-            model3x3 = new Matrix3(mw3x3);
+            modelView3x3 = new Matrix3(modelView);
 
             // Row-major order matches the row-vector matrices, which is why transpose is false.
-            float[] model3x3uint = { model3x3.M11, model3x3.M12, model3x3.M13 , model3x3.M21, model3x3.M22, model3x3.M23, model3x3.M31, model3x3.M32, model3x3.M33 };
+            float[] modelView3x3Array = { modelView3x3.M11, modelView3x3.M12, modelView3x3.M13 , modelView3x3.M21, modelView3x3.M22, modelView3x3.M23, modelView3x3.M31, modelView3x3.M32, modelView3x3.M33 };
 
             //trnasponovanje se ne radi 
             //vec se lako moze promeniti
             GL.UniformMatrix4(MatrixID, false, ref mvp);
             GL.UniformMatrix4(ModelMatrixID, false, ref model);
             GL.UniformMatrix4(ViewMatrixID, false, ref view);
-            GL.UniformMatrix3(ModelView3x3MatrixID, 1, false, model3x3uint);
+            GL.UniformMatrix3(ModelView3x3MatrixID, 1, false, modelView3x3Array);
 
 
             //pozicija svetlosti 
@@ -516,7 +515,7 @@ namespace CallaVio
         }
 
         //funkcija za crtarn kruga za indikaciju poz svetlosti
-        private void napraviKrug(float lineWidth,int brSegmenta,float poluprecnik,Matrix4 scale,Matrix4 transtale,Matrix4 rot,ref Matrix4 view,ref Matrix4 proj,Color boja) {
+        private void napraviKrug(float lineWidth,int brSegmenta,float poluprecnik,Matrix4 scale,Matrix4 translate,Matrix4 rot,ref Matrix4 view,ref Matrix4 proj,Color boja) {
 
             // Switches programs. The next draw call sets shader_program again at its start.
             GL.UseProgram(this.shaderZaSvetlo);
@@ -529,17 +528,17 @@ namespace CallaVio
             // moved to the light.
             Matrix4.Mult(ref LineModel, ref rot, out LineModel);
             Matrix4.Mult(ref LineModel, ref scale, out LineModel);
-            Matrix4.Mult(ref LineModel, ref transtale, out LineModel);
+            Matrix4.Mult(ref LineModel, ref translate, out LineModel);
             //deformacija kruga
-            Matrix4 LinemvModel;
-            Matrix4.Mult(ref LineModel, ref view, out LinemvModel);
-            Matrix4.Mult(ref LinemvModel, ref proj, out LinemvModel);
+            Matrix4 LineMVP;
+            Matrix4.Mult(ref LineModel, ref view, out LineMVP);
+            Matrix4.Mult(ref LineMVP, ref proj, out LineMVP);
 
 
             //DA BI SE DOBILA BOJA POLIGONA
             GL.Uniform3(this.bojaPoligona, 0.5f, 0.5f, 0.2f);
             //da bi se to sve ovo moglo
-            GL.UniformMatrix4(this.mvpZaSvetlo, false, ref LinemvModel);
+            GL.UniformMatrix4(this.mvpZaSvetlo, false, ref LineMVP);
             //radi wire-overlay za provere
             GL.Begin(BeginMode.LineLoop);
 
