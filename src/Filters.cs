@@ -21,7 +21,7 @@ namespace CallaVio {
             BitmapData bitmap_data = rezult.LockBits(new Rectangle(0, 0, rezult.Width, rezult.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
             BitmapData bitmap_data_green = green.LockBits(new Rectangle(0, 0, green.Width, green.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
             BitmapData bitmap_data_blue = blue.LockBits(new Rectangle(0, 0, blue.Width, blue.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-            int stopBufR = bitmap_data.Stride;
+            int strideR = bitmap_data.Stride;
 
             IntPtr pok = bitmap_data.Scan0;
             IntPtr pokBlue = bitmap_data_blue.Scan0;
@@ -35,18 +35,14 @@ namespace CallaVio {
                 // Padding at the end of each row, since Stride is rounded up to a multiple of four
                 // bytes. For example, width 5 at 3 bytes per pixel gives 15 bytes and a stride of
                 // 16, so 1 byte is skipped.
-                int pok_offset = stopBufR - rezult.Width * 3;
+                int pok_offset = strideR - rezult.Width * 3;
 
                 for (int i = 0; i < rezult.Height; i++) {
                     for (int j = 0; j < rezult.Width; j++) {
 
                         //b
-                        byte b = *pRed;
-                        // Only the writes through pRed take effect; b is read and never used.
-                        b = *pBlue;
                         *pRed = *pBlue;
                         //g
-                        b = *pRed;
                         *(pRed + 1) = *(pGreen + 1);
 
                         // 3 bytes per pixel in all three locks.
@@ -124,12 +120,12 @@ namespace CallaVio {
             int offset = takenResult.Stride;
             int doubleOffset = offset * 2;
 
-            IntPtr matrix_res = takenResult.Scan0;
-            IntPtr matrix_copy = takenCopy.Scan0;
+            IntPtr scan0Result = takenResult.Scan0;
+            IntPtr scan0Copy = takenCopy.Scan0;
 
             unsafe {
-                byte* pixelResult = (byte*)(void*)matrix_res;
-                byte* pixelCopy = (byte*)(void*)matrix_copy;
+                byte* pixelResult = (byte*)(void*)scan0Result;
+                byte* pixelCopy = (byte*)(void*)scan0Copy;
                 // Past a row, the step is Stride less the Width - 2 pixels walked.
                 int remainingPixels = offset - (result.Width - 2) * 3;
 
@@ -222,8 +218,7 @@ namespace CallaVio {
                 matrix.Offset = offset;
                 matrix.Factor = factor;
             } else {
-                Exception error = new Exception("Wrong angle");
-                throw error;
+                throw new Exception("Wrong angle");
             }
         }
         
@@ -308,8 +303,7 @@ namespace CallaVio {
         /// </summary>
         public Bitmap Brightness(int bright, Bitmap inp) {
             if (bright < -255 || bright > 255) {
-                Exception error = new Exception("Wrong brightness");
-                throw error;
+                throw new Exception("Wrong brightness");
             }
 
             Bitmap ret = (Bitmap)inp.Clone();
