@@ -9,7 +9,7 @@ namespace CallaVio
     /// </summary>
     public class ObjMesh
     {
-        /// <summary>Vertex of an ObjFileContents file.</summary>
+        /// <summary>Vertex of an OBJ file.</summary>
         public struct ObjVertex
         {
             public Vector2 TexCoord;
@@ -17,7 +17,7 @@ namespace CallaVio
             public Vector3 Vertex;
         }
 
-        /// <summary>Triangle face of an ObjFileContents file.</summary>
+        /// <summary>Triangle face of an OBJ file.</summary>
         public struct ObjTriangle
         {
             public Int32 Index0;
@@ -25,7 +25,7 @@ namespace CallaVio
             public Int32 Index2;
         }
 
-        /// <summary>Quad face of an ObjFileContents file.</summary>
+        /// <summary>Quad face of an OBJ file.</summary>
         public struct ObjQuad
         {
             public Int32 Index0;
@@ -67,7 +67,7 @@ namespace CallaVio
         /// </summary>
         public String path = "";
 
-        /// <summary>Construct ObjFileContents with file.</summary>
+        /// <summary>Construct ObjMesh with file.</summary>
         /// <param name="fileName"></param>
         public ObjMesh(string fileName)
         {
